@@ -1,0 +1,72 @@
+using UnityEngine;
+using System;
+
+public static class WeeklyPlant
+{
+    public static DayOfWeek FREEDAY = DayOfWeek.Friday;
+
+    public static PlantType plantOfTheWeek
+    {
+        get
+        {
+            System.Random rnd;
+            
+            DateTime startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
+            // Day count shifted so that weeks start on FREEDAY. Dividing by 7 then gives a week
+            // number shared by all players on the same date.
+            int presedentPlantDay = DateTime.Now.DayOfYear + (int)startOfYear.DayOfWeek - (int)FREEDAY;
+            // Days before the first FREEDAY of the year wrap into the previous year's numbering.
+            if (presedentPlantDay < 1)
+            {
+                if (DateTime.IsLeapYear(DateTime.Now.Year - 1))
+                {
+                    presedentPlantDay += 366;
+                }
+                else
+                {
+                    presedentPlantDay += 365;
+                }
+            }
+
+            int presedentPlantWeek = presedentPlantDay / 7;
+
+            // The seed depends only on the week number and the year, so every device picks the
+            // same plant for that week.
+            int seed = presedentPlantWeek + DateTime.Now.Year;
+
+            rnd = new System.Random(seed);
+
+            PlantType[] R_PLANTS = (PlantType[])Enum.GetValues(typeof(PlantType));
+            
+            return R_PLANTS[rnd.Next(0, R_PLANTS.Length)];
+        }
+    }
+
+    public static void grant(Nursery nursery, SeedPasser seedpasser, DataPasser datapasser)
+    {
+        DateTime prevFreeDay = DateTime.Now.Date;
+        // Steps back to the most recent FREEDAY, which is today if today is FREEDAY.
+        for (; prevFreeDay.DayOfWeek != FREEDAY; prevFreeDay = prevFreeDay.AddDays(-1)) ;
+
+        TimeSpan sincePrevFreeDay = DateTime.Now - prevFreeDay;
+        TimeSpan sinceLastGrantedFreePlant = DateTime.Now - datapasser.lastFreeSeedling;
+
+        // If the last grant came after the most recent FREEDAY midnight, this week's plant has
+        // already been given.
+        if (sincePrevFreeDay > sinceLastGrantedFreePlant)
+        {
+            return;
+        }
+
+        nursery.popupFreeSeedling(plantOfTheWeek);
+        seedpasser.seedCount[plantOfTheWeek] += 1;
+        DataManager.SaveSeedCounts(seedpasser);
+
+        // The time is saved after the seeds are saved, so a grant is not recorded until its seeds
+        // have been stored.
+        datapasser.lastFreeSeedling = DateTime.Now;
+        DataManager.SaveLocks(datapasser);
+
+        nursery.markDirty();
+    }
+}
