@@ -26,13 +26,13 @@ public class AndroidSettings : MonoBehaviour
                 FindObjectOfType<Back>().backPressed();
             else
             {
-                // In the pot scene, an open panel (any state other than NONE or OPEN_MENU)
+                // In the pot scene, an open panel (any state other than NORMAL or OPEN_MENU)
                 // consumes the press and returns early, so the exit prompt only toggles when
                 // nothing is open.
                 if (scene == "Pot")
                 {
                     UIManager uiManagerScript = FindObjectOfType<UIManager>();
-                    if (uiManagerScript != null && uiManagerScript.state != UIManager.State.NONE
+                    if (uiManagerScript != null && uiManagerScript.state != UIManager.State.NORMAL
                         && uiManagerScript.state != UIManager.State.OPEN_MENU)
                     {
                         uiManagerScript.goBack();

@@ -166,10 +166,12 @@ public class ReplenishUI : MonoBehaviour
 
     public void hoverUpScroll(bool pointerData)
     {
+        scrollingUp = pointerData;
     }
 
     public void hoverDownScroll(bool pointerData)
     {
+        scrollingDown = pointerData;
     }
 
     public void buttonScrollUp()

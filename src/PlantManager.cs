@@ -1,0 +1,77 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Makes plants from their prefabs: the starter set of a new pot, plants loaded from a save, and
+/// the ghost previews used while replenishing and moving.
+/// </summary>
+public class PlantManager : MonoBehaviour {
+
+	/// <summary>
+	/// The plant types of one starter set offered in the PlantSelection scene.
+	/// </summary>
+	[Serializable]
+	public class StarterSet {
+		public PlantType[] plants;
+	}
+
+	public Plant[] plantPrefabs;
+	public StarterSet[] starterSets;
+	public Transform plantParent;
+	public Material ghostMaterial;
+
+	public Plant instantiate(PlantType plantType)
+	{
+		for (int i = 0; i < plantPrefabs.Length; i++) {
+			if (plantPrefabs [i].variety == plantType) {
+				return Instantiate (plantPrefabs [i]);
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Plants the chosen starter set; a plant that finds no room destroys itself.
+	/// </summary>
+	public void RandomizePlantLayout()
+	{
+		StarterSet starterSet = starterSets [FindObjectOfType<DataManager> ().plantSelection];
+		foreach (PlantType plantType in starterSet.plants) {
+			Plant plant = instantiate (plantType);
+			if (plant != null) {
+				plant.transform.parent = plantParent;
+				if (plant.findAGoodPlaceToGrow ()) {
+					plant.setup (true);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Plants loaded from a save are set up here; then saving starts.
+	/// </summary>
+	public void PlantLayoutAccepted()
+	{
+		foreach (Plant plant in plantParent.GetComponentsInChildren<Plant>()) {
+			if (!plant.firstStart) {
+				plant.setup (false);
+			}
+		}
+		FindObjectOfType<DataManager> ().PlantLayoutAccepted ();
+	}
+
+	public Plant makeGhost(PlantType plantType)
+	{
+		Plant plant = instantiate (plantType);
+		plant.transform.parent = plantParent;
+		plant.Ghost (ghostMaterial);
+		return plant;
+	}
+
+	public Plant makeGhostClone(Plant source)
+	{
+		Plant plant = Instantiate (source);
+		plant.Ghost (ghostMaterial);
+		return plant;
+	}
+}
