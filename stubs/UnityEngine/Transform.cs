@@ -56,6 +56,7 @@ namespace UnityEngine
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
+		public Transform Find(string n) { return children.Find(c => c.gameObject.name == n); }
 
 		public Vector3 position
 		{
