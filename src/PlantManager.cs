@@ -31,12 +31,16 @@ public class PlantManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plants the chosen starter set; a plant that finds no room destroys itself.
+	/// Plants the chosen starter set; a plant that finds no room destroys itself. No set is chosen
+	/// when DataManager starts a pot without a selection (after a failed load), and nothing is planted.
 	/// </summary>
 	public void RandomizePlantLayout()
 	{
-		StarterSet starterSet = starterSets [FindObjectOfType<DataManager> ().plantSelection];
-		foreach (PlantType plantType in starterSet.plants) {
+		int selection = FindObjectOfType<DataManager> ().plantSelection;
+		if (selection < 0 || selection >= starterSets.Length) {
+			return;
+		}
+		foreach (PlantType plantType in starterSets [selection].plants) {
 			Plant plant = instantiate (plantType);
 			if (plant != null) {
 				plant.transform.parent = plantParent;

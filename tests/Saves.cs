@@ -36,3 +36,28 @@ static class Nurseries
 		game.Do("press Nursery.setSelection " + index, "wait 1");
 	}
 }
+
+/// <summary>Writes save files the way the game's own classes hold them.</summary>
+static class SaveWriter
+{
+	public static void Write(string path, object o)
+	{
+		using (FileStream f = File.Create(path)) new BinaryFormatter().Serialize(f, o);
+	}
+
+	/// <summary>Changes one value of a saved pot and writes it back.</summary>
+	public static void Change(string path, string key, object value)
+	{
+		object o = Saves.Load(path);
+		Dictionary<string, object> d = (Dictionary<string, object>)o.GetType().GetField("dict").GetValue(o);
+		d[key] = value;
+		Write(path, o);
+	}
+
+	public static void Seeds(string folder, Dictionary<PlantType, int> seeds)
+	{
+		object sc = System.Activator.CreateInstance(typeof(DataManager).Assembly.GetType("SC"));
+		sc.GetType().GetField("sc").SetValue(sc, seeds);
+		Write(Path.Combine(folder, "sc.dat"), sc);
+	}
+}

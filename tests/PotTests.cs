@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 4 to 6: save and load, plant life, time away.</summary>
+public class PotTests
+{
+	static List<string> SavedNames(string file)
+	{
+		return ((Array)Saves.Read(file)["_plants"]).Cast<object>().Where(p => p != null)
+			.Select(p => (string)((Dictionary<string, object>)p.GetType().GetField("dict").GetValue(p))["name"]).ToList();
+	}
+
+	static Plant[] Plants(Game game) { return game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>(); }
+
+	[Fact]
+	public void AutosaveAndReopenRestoreThePot()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern", 3);
+			string file = Path.Combine(game.Folder, "planterInfo.dat");
+			Plant plant = Plants(game)[0];
+			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("plant " + plant.variety + " "))), "press RenameKeyBoard.startTyping", "type Bob", "wait 1");
+			Assert.Equal("Bob", plant.personalName);
+			game.Do("press UIManager.muteSound", "press UIManager.muteSound");
+			Assert.Equal(0, AudioListener.volume);
+			Assert.DoesNotContain("Bob", SavedNames(file));
+			game.Do("wait " + (15.2f - Time.timeSinceLevelLoad));
+			Assert.Contains("Bob", SavedNames(file));
+			SeedPasser.instance.seedCount[PlantType.ALOE_VERA] = 4;
+			game.Do("wait 30");
+
+			var before = Plants(game).Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			int grass = game.FindAll<Grass>().Length;
+			game.Restart();
+			game.Do("wait 4");
+			Assert.Equal("Pot", game.Scene);
+			var after = Plants(game).Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			Assert.Equal(before, after);
+			Assert.Equal(grass, game.FindAll<Grass>().Length);
+			Assert.Equal(2, game.Find<PotAnimator>().potType);
+			Assert.Equal("Fern", game.Find<UIManager>().potName.text);
+			Assert.Equal(4, SeedPasser.instance.seedCount[PlantType.ALOE_VERA]);
+			Assert.Equal(0, AudioListener.volume);
+		}
+	}
+
+	[Fact]
+	public void TheNewestOfSeveralSavesIsOpened()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("First");
+			string folder = game.Folder;
+			game.Do("press UIManager.gotoNursery", "wait 0.5");
+			File.Copy(Path.Combine(folder, "planterInfo.dat"), Path.Combine(folder, "planterInfo3.dat"));
+			SaveWriter.Change(Path.Combine(folder, "planterInfo3.dat"), "potName", "Third");
+			File.SetLastWriteTime(Path.Combine(folder, "planterInfo.dat"), DateTime.Now.AddHours(-1));
+			DataPasser passer = game.Find<DataPasser>();
+			passer.EnviromentNumber = -1;
+			game.Do("press BackToLoadLevel.loadPotScene", "wait 0.5");
+			Assert.Equal("Third", game.Find<UIManager>().potName.text);
+			Assert.Equal(3, passer.EnviromentNumber);
+		}
+	}
+
+	[Fact]
+	public void CorruptSaveIsMovedAsideAndABackupTakesItsPlace()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			string folder = game.Folder;
+			File.Copy(Path.Combine(folder, "planterInfo.dat"), Path.Combine(folder, "planterInfo_BackupA.dat"));
+			File.WriteAllText(Path.Combine(folder, "planterInfo.dat"), "not a save");
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal("not a save", File.ReadAllText(Path.Combine(folder, "planterInfo_back.dat")));
+			Assert.Equal("Pot", game.Scene);
+			Assert.Equal("Fern", game.Find<UIManager>().potName.text);
+
+			File.Delete(Path.Combine(folder, "planterInfo_BackupA.dat"));
+			File.Delete(Path.Combine(folder, "planterInfo_back.dat"));
+			File.WriteAllText(Path.Combine(folder, "planterInfo.dat"), "not a save");
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal("Title", game.Scene);
+			Assert.False(File.Exists(Path.Combine(folder, "planterInfo.dat")));
+		}
+	}
+
+	[Fact]
+	public void BadLockFileIsRebuiltFromThePlanterFiles()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			File.WriteAllText(Path.Combine(game.Folder, "l.dat"), "broken");
+			File.WriteAllText(Path.Combine(game.Folder, "planterInfo2.dat"), "cat house");
+			game.Do("press UIManager.gotoNursery", "wait 0.5");
+			Assert.True(game.Find<DataPasser>().hasCatKey);
+			Assert.False(game.Find<DataPasser>().hasAptKey);
+			Dictionary<string, object> keys = Saves.Read(Path.Combine(game.Folder, "l.dat"));
+			Assert.True((bool)keys["ck"]);
+			Assert.False((bool)keys["ap"]);
+		}
+	}
+
+	[Fact]
+	public void SeedFileMissingAPlantTypeCountsItAsZero()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			SaveWriter.Seeds(game.Folder, new Dictionary<PlantType, int>(PlantTypeComparer.instance) { { PlantType.ALOE_VERA, 3 } });
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal(3, SeedPasser.instance.seedCount[PlantType.ALOE_VERA]);
+			Assert.Equal(0, SeedPasser.instance.seedCount[PlantType.AEONIUM]);
+			game.Do("press UIManager.gotoNursery", "wait 0.5");
+			Assert.Equal("Nursery", game.Scene);
+		}
+	}
+
+	[Fact]
+	public void PlantDrinksGrowsAndMatures()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			Plant plant = Plants(game)[0];
+			float water = plant.water, growth = plant.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			game.Do("wait 60");
+			Assert.True(plant.water < water);
+			Assert.True(plant.animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth);
+			Assert.InRange(water - plant.water, 0, 1.2f * plant.THIRST_RATE * 61 / 3600f);
+			plant.animator.Play("Grow", 0, 0.99999f);
+			game.Do("wait 0.1");
+			Assert.True(plant.hasMatured);
+			Assert.True(plant.animator.GetCurrentAnimatorStateInfo(0).IsName("Die"));
+			Assert.False(plant.isDead);
+		}
+	}
+
+	[Fact]
+	public void PlantDiesDryAtZeroAndDrownedAt98()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			Plant[] plants = Plants(game);
+			plants[0].water = 0;
+			plants[1].water = 99;
+			plants[2].water = 97.9f;
+			game.Do("wait 0.1");
+			Assert.True(plants[0].isDead);
+			Assert.True(plants[1].isDead);
+			Assert.False(plants[2].isDead);
+			plants[0].water = 50;
+			game.Do("wait 0.1");
+			Assert.True(plants[0].isDead);
+		}
+	}
+
+	[Fact]
+	public void TimeAwayUnderSixHoursPlaysBackAtOnce()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			game.Do("wait 20");
+			float growth = Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			SaveWriter.Change(Path.Combine(game.Folder, "planterInfo.dat"), "time", DateTime.Now.AddHours(-5));
+			game.Restart();
+			Assert.Equal(1, Time.timeScale);
+			Assert.False(game.Find<DataManager>().playbackUI.enabled);
+			game.Do("wait 4");
+			Assert.True(game.Find<DataManager>().menu.gameObject.activeSelf);
+			Assert.True(Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.01f);
+		}
+	}
+
+	[Fact]
+	public void TimeAwayOverSixHoursWaitsForThePlaybackButton()
+	{
+		using (Game game = new Game())
+		{
+			game.NewPot("Fern");
+			game.Do("wait 20");
+			int grass = game.FindAll<Grass>().Length;
+			SaveWriter.Change(Path.Combine(game.Folder, "planterInfo.dat"), "time", DateTime.Now.AddHours(-30));
+			game.Restart();
+			game.Do("wait 5");
+			Assert.True(Time.timeScale < 0.01f);
+			Assert.True(game.Find<DataManager>().playbackUI.enabled);
+			Assert.False(game.Find<DataManager>().menu.gameObject.activeSelf);
+			float growth = Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			DayManager day = game.Find<DayManager>();
+			Assert.False(day.useSystemClock);
+			game.Do("press Playback.PlaybackPlantAnims", "wait 1.5");
+			Assert.Equal(1, Time.timeScale);
+			float midway = (float)DateTime.Now.AddHours(-15).TimeOfDay.TotalHours;
+			Assert.InRange(Math.Abs(day.timeOfDay - midway) % 24, 0, 3);
+			game.Do("wait 2");
+			Assert.True(day.useSystemClock);
+			Assert.True(game.Find<DataManager>().menu.gameObject.activeSelf);
+			Assert.True(Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.1f);
+			Assert.True(game.FindAll<Grass>().Length > grass);
+		}
+	}
+}
