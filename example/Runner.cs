@@ -53,8 +53,10 @@ public class Runner
 	/// <summary>Plays one command line.</summary>
 	public void Run(string line)
 	{
-		string[] w = line.Trim().Split(new[] { ' ' }, 2);
-		string rest = w.Length > 1 ? w[1] : "";
+		string t = line.TrimStart(' ', '\t').TrimEnd('\r', '\n');
+		int space = t.IndexOf(' ');
+		string[] w = { space < 0 ? t.Trim() : t.Substring(0, space) };
+		string rest = space < 0 ? "" : t.Substring(space + 1);
 		string[] a = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		try
 		{

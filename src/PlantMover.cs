@@ -69,6 +69,13 @@ public class PlantMover : MonoBehaviour
 
 	void Update()
 	{
+		// A plant deleted while lifted takes its ghost with it.
+		if(sourcePlant==null)
+		{
+			Destroy(ghostPlant.gameObject);
+			enabled=false;
+			return;
+		}
 		mouseHoverPos=Vector3.down;
 		if(Input.touchCount==1)
 		{
