@@ -117,7 +117,7 @@ public class Runner
 	void Pinch(float d)
 	{
 		Vector2 c = new Vector2(Screen.width / 2f, Screen.height / 2f);
-		Vector2 off = new Vector2(0, 200);
+		Vector2 off = new Vector2(0, 200 + Math.Max(0, -d) / 2);
 		Input.SetTouches(Finger(0, c - off, Vector2.zero, TouchPhase.Began), Finger(1, c + off, Vector2.zero, TouchPhase.Began));
 		Frames(1);
 		Vector2 step = new Vector2(0, d / 20f);

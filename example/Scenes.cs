@@ -53,8 +53,8 @@ public static class Scenes
 		AudioSource source = keeper.AddComponent<AudioSource>();
 		MusicManager music = keeper.AddComponent<MusicManager>();
 		music.source = source;
-		music._clips = new[] { Silence("Song1", 90), Silence("Song2", 120), Silence("Song3", 100) };
-		music._groveClips = new[] { Silence("Grove1", 90), Silence("Grove2", 110) };
+		music._clips = new[] { Silence("Song1", 20), Silence("Song2", 30), Silence("Song3", 25) };
+		music._groveClips = new[] { Silence("Grove1", 20), Silence("Grove2", 30) };
 		music.musicFadeRate = 0.25f;
 		AndroidSettings android = keeper.AddComponent<AndroidSettings>();
 		Canvas closeApp = Canvas("CloseAppCanvas", keeper.transform);

@@ -15,6 +15,8 @@ public class TrailerRecording : MonoBehaviour {
         {
             DayManager dayMan = FindObjectOfType<DayManager>();
             dayMan.useSystemClock = false;
+            // The replayed hours are made up, so playback must not take the real clock's time.
+            p.useRealTime = false;
             // The current time is saved as the last-played time before advancing, so the gap is
             // exactly the random amount.
             p.setLastPlayedTime(p.now);
