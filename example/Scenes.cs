@@ -381,7 +381,7 @@ public static class Scenes
 			new TimeSetting { timeOfDay = 20, background = new Color(0.1f, 0.1f, 0.3f), sun = new Color(0.3f, 0.3f, 0.5f), reflectedLight = new Color(0.1f, 0.1f, 0.2f) },
 		};
 		loop.dayMan = day;
-		ui.noPictures.gameObject.AddComponent<MatchColor>().matchs = day.skybox;
+		grassManager.toolTipBox.gameObject.AddComponent<MatchColor>().matchs = day.skybox;
 		Canvas playbackCanvas = Canvas("PlaybackCanvas");
 		GameObject playbackPanel = Make("PlaybackPanel", playbackCanvas.transform, typeof(RectTransform));
 		Playback playback = playbackPanel.AddComponent<Playback>();
