@@ -464,8 +464,8 @@ public static class Scenes
 		nursery.accept = Button("BuyButton", canvas.transform, 0, -650);
 		nursery.addButton = Button("AddButton", canvas.transform, 200, -650);
 		nursery.subButton = Button("SubButton", canvas.transform, -200, -650);
-		nursery.vacation = Button("VacationButton", canvas.transform, 400, -850);
-		nursery.vacation.gameObject.AddComponent<StartVacation>();
+		nursery.vacation = Button("VacationBadge", canvas.transform, 400, -850);
+		Button("VacationButton", canvas.transform, 200, -850).gameObject.AddComponent<StartVacation>();
 		nursery.freeForBeta = Label("FreeForBeta", canvas.transform, "", 0, -400);
 
 		// The carousel: a hidden first item, the places, the random bundle, one item per plant type.
