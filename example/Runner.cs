@@ -174,7 +174,6 @@ public class Runner
 			catch (TargetInvocationException e)
 			{
 				Print(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
-				if (Engine.ThrowErrors) throw e.InnerException;
 			}
 			Frames(1);
 			return;

@@ -247,12 +247,8 @@ namespace UnityEngine
 			{
 				Exception inner = ex.InnerException;
 				output(inner.GetType().Name + ": " + inner.Message + "\n" + inner.StackTrace);
-				if (ThrowErrors) throw inner;
 			}
 		}
-
-		/// <summary>When true (tests), an exception inside a message is rethrown, not only printed.</summary>
-		public static bool ThrowErrors;
 
 		internal static void Wake(Component c)
 		{
@@ -385,7 +381,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = (f.IsPublic && !f.IsInitOnly && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Engine).Assembly && !f.Name.Contains("<");
+					bool serialized = (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Engine).Assembly && !f.Name.Contains("<");
 					if (!serialized || f.IsLiteral) continue;
 					if (t.Assembly == typeof(Engine).Assembly && (f.Name == "awoken" || f.Name == "started" || f.Name == "destroyed" || f.Name == "on")) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));

@@ -150,7 +150,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string n) { Color c; return colors.TryGetValue(n, out c) ? c : new Color(0, 0, 0, 0); }
 		public void SetColor(string n, Color c) { colors[n] = c; }
-		public float GetFloat(string n) { float f; return floats.TryGetValue(n, out f) ? f : 0; }
 		public void SetFloat(string n, float f) { floats[n] = f; }
 	}
 
@@ -200,19 +199,17 @@ namespace UnityEngine
 		public float speed = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		AnimatorStateInfo info;
-		bool playing = true;
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			info.state = stateName;
 			info.normalizedTime = normalizedTime;
-			playing = true;
 		}
-		public void StopPlayback() { playing = false; }
+		public void StopPlayback() { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return info; }
 		internal void Advance(float dt)
 		{
-			if (playing && info.state != null) info.normalizedTime += speed * dt;
+			if (info.state != null) info.normalizedTime += speed * dt;
 		}
 	}
 
