@@ -57,6 +57,39 @@ sealed class Game : IDisposable
 		return "tap " + w[w.Length - 2] + " " + w[w.Length - 1];
 	}
 
+	/// <summary>A new game with a new pot made.</summary>
+	public static Game Pot()
+	{
+		Game game = new Game();
+		game.NewPot("Fern");
+		return game;
+	}
+
+	public Plant[] Plants() { return Find<DataManager>().plantParent.GetComponentsInChildren<Plant>(); }
+
+	public string Tap(Plant plant) { return TapOn(Show().First(l => l.StartsWith("plant " + plant.variety + " "))); }
+
+	public string TapSnail() { return TapOn(Show().First(l => l.StartsWith("snail "))); }
+
+	/// <summary>A tap that lands a ghost (drawn 50 px up and left of the finger) on a world point.</summary>
+	public static string TapFor(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return "tap " + (int)Math.Round(s.x + 50) + " " + (int)Math.Round(s.y - 50);
+	}
+
+	/// <summary>A spot in the pot where nothing lies within radius.</summary>
+	public static Vector3 FreeSpot(float radius)
+	{
+		for (float r = 0.6f; r < 2.5f; r += 0.3f)
+			for (int a = 0; a < 360; a += 5)
+			{
+				Vector3 p = Quaternion.AngleAxis(a, Vector3.up) * new Vector3(r, 0, 0) + new Vector3(0, 1, 0);
+				if (!Physics.CheckCapsule(p + Vector3.up * 50, p - Vector3.up * 50, radius)) return p;
+			}
+		throw new InvalidOperationException("no free spot");
+	}
+
 	/// <summary>Job 2: start button, pot 1, starter set 1, a name, then the Pot scene.</summary>
 	public void NewPot(string name = "Fern", int pot = 1, int set = 1)
 	{

@@ -9,21 +9,10 @@ using Xunit;
 /// <summary>Jobs 14 to 23: menu, sound, photo, replenish, sing, camera, restart, keys, focus, banner.</summary>
 public class MenuTests
 {
-	static Game Pot()
-	{
-		Game game = new Game();
-		game.NewPot("Fern");
-		return game;
-	}
-
-	static Plant[] Plants(Game game) { return game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>(); }
-
-	static string Tap(Game game, Plant plant) { return Game.TapOn(game.Show().First(l => l.StartsWith("plant " + plant.variety + " "))); }
-
 	[Fact]
 	public void MenuSlidesItsButtonsOutAndBack()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			UIManager ui = game.Find<UIManager>();
 			Button[] buttons = { ui.mute, ui.replenishButton, ui.photo, ui.nursery };
@@ -41,7 +30,7 @@ public class MenuTests
 	[Fact]
 	public void MuteCyclesThroughItsThreeStatesAndMusicMovesOn()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			UIManager ui = game.Find<UIManager>();
 			MusicManager music = game.Find<MusicManager>();
@@ -67,7 +56,7 @@ public class MenuTests
 	[Fact]
 	public void PhotoCaptureAlbumWrapTrashAndShare()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			UIManager ui = game.Find<UIManager>();
 			game.Do("press UIManager.gotoPhoto", "press UIManager.doCapture", "wait 0.1");
@@ -98,7 +87,7 @@ public class MenuTests
 	[Fact]
 	public void ReplenishChoosesASeedAndPlantsItOnAFreeSpot()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			SeedPasser.instance.seedCount[PlantType.AEONIUM] = 2;
 			game.Do("press UIManager.gotoReplenish", "wait 1");
@@ -107,15 +96,15 @@ public class MenuTests
 			Assert.Null(game.Text("NoSeeds"));
 			game.Do("press Choose.choose");
 			Assert.Equal("你有2个种子 ", game.Text("SeedCount"));
-			int plants = Plants(game).Length;
-			Vector3 free = FreeSpot();
-			game.Do(TapAt(free), "wait 1");
+			int plants = game.Plants().Length;
+			Vector3 free = Game.FreeSpot(0.5f);
+			game.Do(Game.TapFor(free), "wait 1");
 			Assert.Contains(game.FindAll<Plant>(), p => p.isGhosted());
-			Assert.Equal(plants + 1, Plants(game).Length);
+			Assert.Equal(plants + 1, game.Plants().Length);
 			Assert.Equal(1, SeedPasser.instance.seedCount[PlantType.AEONIUM]);
 			Assert.Equal("你有1个种子", game.Text("SeedCount"));
-			game.Do(TapAt(FreeSpot()), "wait 1");
-			Assert.Equal(plants + 2, Plants(game).Length);
+			game.Do(Game.TapFor(Game.FreeSpot(0.5f)), "wait 1");
+			Assert.Equal(plants + 2, game.Plants().Length);
 			Assert.Equal(0, SeedPasser.instance.seedCount[PlantType.AEONIUM]);
 			Assert.False(game.Find<UIManager>().replenisher.gameObject.activeSelf);
 			Assert.Equal(UIManager.State.NORMAL, game.Find<UIManager>().state);
@@ -126,7 +115,7 @@ public class MenuTests
 	[Fact]
 	public void SeedListScrollsByButtonAndWhileAFingerRestsOnAnArrow()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			foreach (PlantType t in EnumPlantValues.allPlantTypes) SeedPasser.instance.seedCount[t] = 1;
 			game.Do("press UIManager.gotoReplenish", "wait 0.1");
@@ -146,30 +135,13 @@ public class MenuTests
 		}
 	}
 
-	static Vector3 FreeSpot()
-	{
-		for (float r = 0.6f; r < 2.5f; r += 0.3f)
-			for (int a = 0; a < 360; a += 5)
-			{
-				Vector3 p = Quaternion.AngleAxis(a, Vector3.up) * new Vector3(r, 0, 0) + new Vector3(0, 1, 0);
-				if (!Physics.CheckCapsule(p + Vector3.up * 50, p - Vector3.up * 50, 0.5f)) return p;
-			}
-		throw new InvalidOperationException("no free spot");
-	}
-
-	static string TapAt(Vector3 world)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(world);
-		return "tap " + (int)Math.Round(s.x + 50) + " " + (int)Math.Round(s.y - 50);
-	}
-
 	[Fact]
 	public void SingingToASelectedPlantWithTheCameraCloseGrowsIt()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
-			Plant plant = Plants(game)[0];
-			game.Do(Tap(game, plant), "wait 3");
+			Plant plant = game.Plants()[0];
+			game.Do(game.Tap(plant), "wait 3");
 			Vector3 scale = plant.transform.localScale;
 			game.Do("wait 1");
 			Assert.Equal(scale, plant.transform.localScale);
@@ -187,7 +159,7 @@ public class MenuTests
 	[Fact]
 	public void SwipeOffThePotTurnsDragOnItPansPinchZoomsWithinLimits()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			CameraViewSetter view = game.Find<CameraViewSetter>();
 			Transform pivot = view.transform.parent;
@@ -209,10 +181,10 @@ public class MenuTests
 	[Fact]
 	public void RestartShowsWhenNoPlantLivesAndStartsANewPot()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			RestartPotConfirmation restart = game.Find<RestartPotConfirmation>();
-			Plant[] plants = Plants(game);
+			Plant[] plants = game.Plants();
 			foreach (Plant p in plants.Skip(1)) p.water = 0;
 			game.Do("wait 1");
 			Assert.False(restart.button.activeSelf);
@@ -225,7 +197,7 @@ public class MenuTests
 			game.Do("press SwipeToFocus.next", "wait 0.5", "press SwipeToFocus.SelectPressed", "wait 0.1", "press SwipeToFocus.next", "press SwipeToFocus.next",
 				"wait 0.5", "press SwipeToFocus.SelectPressed", "wait 0.1", "press Keyboard.startTyping", "type Cactus", "press Keyboard.saveName", "wait 1");
 			Assert.Equal("Pot", game.Scene);
-			Assert.All(Plants(game), p => Assert.False(p.isDead));
+			Assert.All(game.Plants(), p => Assert.False(p.isDead));
 			Assert.Equal("Cactus", (string)Saves.Read(Path.Combine(game.Folder, "planterInfo.dat"))["potName"]);
 		}
 	}
@@ -233,7 +205,7 @@ public class MenuTests
 	[Fact]
 	public void KeysHideCanvasesReplayAndWriteAScreenshot()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			UIManager ui = game.Find<UIManager>();
 			game.Do("key Z");
@@ -241,9 +213,9 @@ public class MenuTests
 			Assert.False(ui.singingCanvas.enabled);
 			game.Do("key Z");
 			Assert.True(ui.mainCanvas.enabled);
-			float growth = Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			float growth = game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 			game.Do("key P", "wait 4");
-			Assert.True(Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.05f);
+			Assert.True(game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.05f);
 			game.Do("key Space");
 			string shot = Directory.GetFiles(game.Folder, "*.png").Single();
 			byte[] png = File.ReadAllBytes(shot);
@@ -254,7 +226,7 @@ public class MenuTests
 	[Fact]
 	public void EscapeGoesBackInEachScene()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			GameObject prompt = game.Find<AndroidSettings>().closeAppCanvas;
 			game.Do("press UIManager.gotoReplenish", "key Escape");
@@ -278,7 +250,7 @@ public class MenuTests
 	[Fact]
 	public void LosingFocusSavesAndComingBackLateReloads()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			string file = Path.Combine(game.Folder, "planterInfo.dat");
 			game.Do("wait 1");
@@ -300,7 +272,7 @@ public class MenuTests
 	[Fact]
 	public void BannerFadesSevenSecondsAfterThePotShows()
 	{
-		using (Game game = Pot())
+		using (Game game = Game.Pot())
 		{
 			UIManager ui = game.Find<UIManager>();
 			game.Do("wait " + (6.5f - Time.timeSinceLevelLoad));

@@ -14,8 +14,6 @@ public class PotTests
 			.Select(p => (string)((Dictionary<string, object>)p.GetType().GetField("dict").GetValue(p))["name"]).ToList();
 	}
 
-	static Plant[] Plants(Game game) { return game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>(); }
-
 	[Fact]
 	public void AutosaveAndReopenRestoreThePot()
 	{
@@ -23,7 +21,7 @@ public class PotTests
 		{
 			game.NewPot("Fern", 3);
 			string file = Path.Combine(game.Folder, "planterInfo.dat");
-			Plant plant = Plants(game)[0];
+			Plant plant = game.Plants()[0];
 			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("plant " + plant.variety + " "))), "press RenameKeyBoard.startTyping", "type Bob", "wait 1");
 			Assert.Equal("Bob", plant.personalName);
 			game.Do("press UIManager.muteSound", "press UIManager.muteSound");
@@ -34,12 +32,12 @@ public class PotTests
 			SeedPasser.instance.seedCount[PlantType.ALOE_VERA] = 4;
 			game.Do("wait 30");
 
-			var before = Plants(game).Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			var before = game.Plants().Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
 			int grass = game.FindAll<Grass>().Length;
 			game.Restart();
 			game.Do("wait 4");
 			Assert.Equal("Pot", game.Scene);
-			var after = Plants(game).Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			var after = game.Plants().Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
 			Assert.Equal(before, after);
 			Assert.Equal(grass, game.FindAll<Grass>().Length);
 			Assert.Equal(2, game.Find<PotAnimator>().potType);
@@ -132,7 +130,7 @@ public class PotTests
 		using (Game game = new Game())
 		{
 			game.NewPot("Fern");
-			Plant plant = Plants(game)[0];
+			Plant plant = game.Plants()[0];
 			float water = plant.water, growth = plant.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 			game.Do("wait 60");
 			Assert.True(plant.water < water);
@@ -152,7 +150,7 @@ public class PotTests
 		using (Game game = new Game())
 		{
 			game.NewPot("Fern");
-			Plant[] plants = Plants(game);
+			Plant[] plants = game.Plants();
 			plants[0].water = 0;
 			plants[1].water = 99;
 			plants[2].water = 97.9f;
@@ -173,14 +171,14 @@ public class PotTests
 		{
 			game.NewPot("Fern");
 			game.Do("wait 20");
-			float growth = Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			float growth = game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 			SaveWriter.Change(Path.Combine(game.Folder, "planterInfo.dat"), "time", DateTime.Now.AddHours(-5));
 			game.Restart();
 			Assert.Equal(1, Time.timeScale);
 			Assert.False(game.Find<DataManager>().playbackUI.enabled);
 			game.Do("wait 4");
 			Assert.True(game.Find<DataManager>().menu.gameObject.activeSelf);
-			Assert.True(Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.01f);
+			Assert.True(game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.01f);
 		}
 	}
 
@@ -198,7 +196,7 @@ public class PotTests
 			Assert.True(Time.timeScale < 0.01f);
 			Assert.True(game.Find<DataManager>().playbackUI.enabled);
 			Assert.False(game.Find<DataManager>().menu.gameObject.activeSelf);
-			float growth = Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			float growth = game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 			DayManager day = game.Find<DayManager>();
 			Assert.False(day.useSystemClock);
 			game.Do("press Playback.PlaybackPlantAnims", "wait 1.5");
@@ -208,7 +206,7 @@ public class PotTests
 			game.Do("wait 2");
 			Assert.True(day.useSystemClock);
 			Assert.True(game.Find<DataManager>().menu.gameObject.activeSelf);
-			Assert.True(Plants(game)[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.1f);
+			Assert.True(game.Plants()[0].animator.GetCurrentAnimatorStateInfo(0).normalizedTime > growth + 0.1f);
 			Assert.True(game.FindAll<Grass>().Length > grass);
 		}
 	}
