@@ -226,9 +226,17 @@ public class MenuTests
 	[Fact]
 	public void EscapeGoesBackInEachScene()
 	{
-		using (Game game = Game.Pot())
+		using (Game game = new Game())
 		{
 			GameObject prompt = game.Find<AndroidSettings>().closeAppCanvas;
+			game.Do("key Escape");
+			Assert.True(prompt.activeSelf);
+			game.Do("key Escape", "press GotoScene.goToScene 2", "press SwipeToFocus.next", "wait 0.5", "press SwipeToFocus.SelectPressed", "wait 0.1", "key Escape", "wait 0.1");
+			Assert.Equal("PotSelection", game.Scene);
+			Assert.False(prompt.activeSelf);
+			game.Do("key Escape", "wait 0.1");
+			Assert.Equal("Title", game.Scene);
+			game.NewPot("Fern");
 			game.Do("press UIManager.gotoReplenish", "key Escape");
 			Assert.Equal(UIManager.State.NORMAL, game.Find<UIManager>().state);
 			Assert.False(prompt.activeSelf);

@@ -152,7 +152,7 @@ public class PotTests
 			game.NewPot("Fern");
 			Plant[] plants = game.Plants();
 			plants[0].water = 0;
-			plants[1].water = 99;
+			plants[1].water = 98.01f;
 			plants[2].water = 97.9f;
 			game.Do("wait 0.1");
 			Assert.True(plants[0].isDead);
