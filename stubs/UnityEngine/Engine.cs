@@ -130,21 +130,22 @@ namespace UnityEngine
 				if (mb.awoken && mb.isActiveAndEnabled) Send(mb, message, arg);
 		}
 
+		/// <summary>Start, once, for an awake behaviour that is active and enabled; true when it ran.</summary>
+		static bool StartIfDue(MonoBehaviour mb)
+		{
+			if (mb.started || !mb.awoken || !mb.isActiveAndEnabled) return false;
+			mb.started = true;
+			Send(mb, "Start");
+			return true;
+		}
+
 		static void RunStarts()
 		{
 			bool again = true;
 			while (again)
 			{
 				again = false;
-				foreach (MonoBehaviour mb in behaviours.ToArray())
-				{
-					if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
-					{
-						mb.started = true;
-						Send(mb, "Start");
-						again = true;
-					}
-				}
+				foreach (MonoBehaviour mb in behaviours.ToArray()) again |= StartIfDue(mb);
 			}
 		}
 
@@ -152,15 +153,8 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
-				if (!mb.isActiveAndEnabled) continue;
-				if (!mb.started)
-				{
-					if (!mb.awoken) continue;
-					mb.started = true;
-					Send(mb, "Start");
-					if (!mb.isActiveAndEnabled) continue;
-				}
-				Send(mb, message);
+				StartIfDue(mb);
+				if (mb.started && mb.isActiveAndEnabled) Send(mb, message);
 			}
 		}
 

@@ -118,10 +118,10 @@ namespace UnityEngine
 			{
 				Vector3 c = s.worldCenter;
 				float r = radius + s.worldRadius;
-				float now = Mathf.Min(SegmentDistance(point1, point2, c), r);
 				if (SegmentDistance(point1, point2 + d, c) >= r && SegmentDistance(point1 + d, point2, c) >= r) continue;
+				bool overlapsAtStart = SegmentDistance(point1, point2, c) < r;
 				float along = Mathf.Max(0, Vector3.Dot(c - (point1 + point2) / 2, direction.normalized));
-				hits.Add(new RaycastHit { collider = s, distance = now < r ? 0 : along });
+				hits.Add(new RaycastHit { collider = s, distance = overlapsAtStart ? 0 : along });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
