@@ -90,8 +90,11 @@ public class Runner
 				case "show": Show(); break;
 				default: Print("error: unknown command " + w[0]); break;
 			}
+			// A scene loaded by the command's last frame runs its first frame before the next command,
+			// as no button of a scene can be clicked before then.
+			if (Time.timeSinceLevelLoad == 0) Frames(1);
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is IndexOutOfRangeException || e is ArgumentException)
 		{
 			Print("error: " + line + ": " + e.Message);
 		}
@@ -133,7 +136,7 @@ public class Runner
 		Input.SetTouches();
 	}
 
-	/// <summary>A UI button whose click calls Type.method on the first active component of Type.</summary>
+	/// <summary>A UI button whose click calls Type.method on the first active component of Type; a GameObject argument is named.</summary>
 	void Press(string[] a)
 	{
 		int dot = a[0].LastIndexOf('.');
@@ -166,7 +169,8 @@ public class Runner
 			if (m.Name != methodName || given < required || given > ps.Length) continue;
 			object[] args = new object[ps.Length];
 			for (int i = 0; i < ps.Length; i++)
-				args[i] = i < given ? Convert.ChangeType(a[i + 1], ps[i].ParameterType, CultureInfo.InvariantCulture) : ps[i].DefaultValue;
+				args[i] = i >= given ? ps[i].DefaultValue : ps[i].ParameterType == typeof(GameObject) ? Named(a[i + 1])
+					: Convert.ChangeType(a[i + 1], ps[i].ParameterType, CultureInfo.InvariantCulture);
 			try
 			{
 				m.Invoke(target, args);
@@ -179,6 +183,14 @@ public class Runner
 			return;
 		}
 		Print("error: no method " + a[0] + " taking " + given + " argument(s)");
+	}
+
+	/// <summary>The active object a button's onClick names.</summary>
+	static GameObject Named(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) throw new ArgumentException("no active object " + name);
+		return go;
 	}
 
 	string At(Vector3 world)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -476,7 +477,9 @@ public static class Scenes
 		Place(items, notPlantInNursery.Product.CATHOUSE, "Cat house", 2.99f, nursery, cost);
 		Place(items, notPlantInNursery.Product.APARTMENT, "Apartment", 2.99f, nursery, cost);
 		nursery.randomPlantSample = Encyclopedia(items, PlantType.AEONIUM, "Random", 9, nursery, cost);
-		foreach (PlantType type in EnumPlantValues.allPlantTypes) Encyclopedia(items, type, ScientificName(type), 5, nursery, cost);
+		// Each plant's item shows the pack its purchase grants, as Purchaser.PurchaseQuantity gives it.
+		MethodInfo pack = typeof(Purchaser).GetMethod("PurchaseQuantity", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(PlantType) }, null);
+		foreach (PlantType type in EnumPlantValues.allPlantTypes) Encyclopedia(items, type, ScientificName(type), (int)pack.Invoke(null, new object[] { type }), nursery, cost);
 
 		// The purchase samples, one per carousel item, 30 apart along z.
 		nursery.purchaseSamples = Make("PurchaseSamples", null).transform;
@@ -500,7 +503,7 @@ public static class Scenes
 		Button("ClosePopups", popups.transform, 400, 850);
 
 		Purchaser purchaser = Add<Purchaser>("Store", null);
-		purchaser.noConnectionFoundGraphic = Label("NoConnection", canvas.transform, "没有网络连接", 0, -300).gameObject;
+		purchaser.noConnectionFoundGraphic = Inactive(Label("NoConnection", canvas.transform, "没有网络连接", 0, -300).gameObject);
 		Button("RestoreButton", canvas.transform, -400, -850).gameObject.AddComponent<IOSonly>();
 		Button("BackButton", canvas.transform, -450, 850).gameObject.AddComponent<BackToLoadLevel>();
 		Button("RateButton", canvas.transform, 450, 850).gameObject.AddComponent<GoToURL>();

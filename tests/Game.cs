@@ -90,15 +90,14 @@ sealed class Game : IDisposable
 		throw new InvalidOperationException("no free spot");
 	}
 
-	/// <summary>Job 2: start button, pot 1, starter set 1, a name, then the Pot scene.</summary>
+	/// <summary>Job 2, as the README's example plays it: start button, a pot, a starter set, a name, then the Pot scene.</summary>
 	public void NewPot(string name = "Fern", int pot = 1, int set = 1)
 	{
-		Do("press GotoScene.goToScene 2", "wait 0.1");
+		Do("press GotoScene.goToScene 2");
 		for (int i = 0; i < pot; i++) Do("press SwipeToFocus.next");
-		Do("wait 1", "press SwipeToFocus.SelectPressed", "wait 0.1");
+		Do("press SwipeToFocus.SelectPressed");
 		for (int i = 0; i < set; i++) Do("press SwipeToFocus.next");
-		Do("wait 1", "press SwipeToFocus.SelectPressed", "wait 0.1");
-		Do("press Keyboard.startTyping", "type " + name, "press Keyboard.saveName", "wait 0.5");
+		Do("press SwipeToFocus.SelectPressed", "press Keyboard.startTyping", "type " + name, "press Keyboard.saveName", "wait 1");
 	}
 
 	public void Dispose()

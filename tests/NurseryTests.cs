@@ -30,6 +30,9 @@ public class NurseryTests
 			game.Do("press Nursery.goRight", "wait 1");
 			Assert.Equal(Scenes.ScientificName(PlantType.AEONIUM), game.Text("ItemName"));
 			Assert.StartsWith("买5个花费", game.Text("Cost"));
+			game.Do("press Nursery.goRight", "wait 1");
+			Assert.StartsWith("买10个花费", game.Text("Cost"));
+			game.Do("press Nursery.goLeft", "wait 1");
 			Assert.Equal("你有" + Seeds()[PlantType.AEONIUM] + "个种子" + (Seeds()[PlantType.AEONIUM] == 1 ? "" : " "), game.Text("StoredSeeds"));
 			Assert.Null(game.Text("Description"));
 			game.Do("press Nursery.switchDescriptionBox");
@@ -56,11 +59,14 @@ public class NurseryTests
 			Assert.Equal(1, Seeds()[week]);
 			Assert.Equal(Scenes.ScientificName(week), game.Text("FreeSeedlingPopupPlant"));
 			Assert.Equal(1, Saves.Seeds(game.Folder)[week]);
+			game.Do("press TurnOff.turnOff FreeSeedlingPopup");
+			Assert.Null(game.Text("FreeSeedlingPopupPlant"));
 			DateTime granted = (DateTime)Saves.Read(Path.Combine(game.Folder, "l.dat"))["lfs"];
 			Assert.True((DateTime.Now - granted).TotalMinutes < 1);
 			game.Do("press BackToLoadLevel.loadPotScene", "wait 0.5", "press UIManager.gotoNursery", "wait 0.5");
 			Assert.Equal(1, Seeds()[week]);
 			Assert.False(game.Find<Nursery>().freeSeedlingPopup.gameObject.activeSelf);
+			Assert.Null(game.Text("NoConnection"));
 			DataPasser passer = game.Find<DataPasser>();
 			passer.lastFreeSeedling = DateTime.Now.Date.AddDays(-8);
 			DataManager.SaveLocks(passer);
