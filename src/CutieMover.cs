@@ -49,8 +49,16 @@ public class CutieMover : MonoBehaviour
 
 	void Update()
 	{
-
-		
+		// A creature removed while lifted takes its ghost with it, and the pot turns back to normal as
+		// after a drop.
+		if(source==null)
+		{
+			Destroy(ghost.gameObject);
+			cvs.activateDrag();
+			ui.returnToNormal();
+			enabled=false;
+			return;
+		}
 		mouseHoverPos=Vector3.down;
 		if(Input.touchCount==1)
 		{

@@ -12,11 +12,11 @@ public static class WeeklyPlant
             System.Random rnd;
             
             DateTime startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
-            // Day count shifted so that weeks start on FREEDAY. Dividing by 7 then gives a week
-            // number shared by all players on the same date.
-            int presedentPlantDay = DateTime.Now.DayOfYear + (int)startOfYear.DayOfWeek - (int)FREEDAY;
+            // Day count from 0, shifted so that weeks start on FREEDAY (a multiple of 7). Dividing by
+            // 7 then gives a week number shared by all players on the same date.
+            int presedentPlantDay = DateTime.Now.DayOfYear - 1 + (int)startOfYear.DayOfWeek - (int)FREEDAY;
             // Days before the first FREEDAY of the year wrap into the previous year's numbering.
-            if (presedentPlantDay < 1)
+            if (presedentPlantDay < 0)
             {
                 if (DateTime.IsLeapYear(DateTime.Now.Year - 1))
                 {

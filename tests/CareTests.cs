@@ -188,6 +188,12 @@ public class CareTests
 			Vector3 before = snail.position;
 			game.Do("wait 1");
 			Assert.True((snail.position - before).magnitude > 0.1f);
+
+			game.Do(game.TapSnail(), "press UIManager.liftPlant", "press UIManager.liftPlant", "tap 540 900", "wait 0.5");
+			Assert.Empty(game.FindAll<Snail>());
+			Plant plant = game.Plants()[0];
+			game.Do(game.Tap(plant));
+			Assert.Equal(plant.scientificName, game.Text("PlantName"));
 		}
 	}
 
