@@ -207,7 +207,7 @@ public class CareTests
 			Assert.Equal(grass, game.FindAll<Grass>().Length);
 			game.Do("tap 540 100");
 			string blade = game.Show().First(l => l.StartsWith("grass "));
-			game.Do(Game.TapOn(blade).Replace("tap", "tap"));
+			game.Do(Game.TapOn(blade));
 			Assert.True(game.FindAll<Grass>().Length < grass);
 			Assert.DoesNotContain(blade, game.Show());
 			Assert.Contains(game.FindAll<Transform>(), t => t.name == "KillGraphic(Clone)");

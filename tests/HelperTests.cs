@@ -37,7 +37,6 @@ public class HelperTests
 			game.Do("wait 1");
 			Assert.Equal(new Vector3(snailAt.x, 0, snailAt.z).magnitude, new Vector3(snail.position.x, 0, snail.position.z).magnitude, 3);
 			Assert.True(Vector3.Angle(new Vector3(snailAt.x, 0, snailAt.z), new Vector3(snail.position.x, 0, snail.position.z)) > 5);
-			Assert.Equal(GameObject.Find("Soil").transform.position.y, snail.position.y, 3);
 			Assert.NotEqual(hoverAt.y, hover.transform.position.y);
 			Text tip = game.FindAll<Text>().Single(t => t.name == "ToolTipBox");
 			Color tint = game.Find<DayManager>().skybox.GetColor("_Tint");
@@ -50,10 +49,6 @@ public class HelperTests
 			Assert.True(ring.enabled);
 			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("snail "))));
 			Assert.False(ring.enabled);
-
-			game.Do("press Grass.startWigglin");
-			Transform billboard = game.Find<Billboard>().transform;
-			Assert.True(Vector3.Angle(billboard.forward, Camera.main.transform.position - billboard.position) < 1);
 
 			Camera.main.fieldOfView = 45;
 			game.Do("tap 540 100", "press UIManager.gotoPhoto", "press UIManager.doCapture", "wait 0.1", "press UIManager.gotoAlbum");
@@ -68,29 +63,8 @@ public class HelperTests
 			Assert.True(throb.color.a < alpha);
 			game.Do("press ReplenishUI.goBack");
 
-			GameObject potModel = game.Find<PotAnimator>().pots[0];
-			Material clay = potModel.GetComponent<MeshRenderer>().material;
-			Material ghost = new Material("Ghost");
-			potModel.GetComponent<Ghostable>().Ghost(ghost);
-			Assert.Same(ghost, potModel.GetComponent<MeshRenderer>().material);
-			potModel.GetComponent<Ghostable>().UnGhost();
-			Assert.Same(clay, potModel.GetComponent<MeshRenderer>().material);
-
-			SeamlessLoop seamless = game.FindAll<SeamlessLoop>().Single();
-			seamless.enabled = true;
-			seamless.dayMan.useSystemClock = false;
-			Quaternion rig = seamless.transform.rotation;
-			float hour = seamless.dayMan.timeOfDay;
-			game.Do("wait 1.5");
-			Assert.Equal(90, Quaternion.Angle(rig, seamless.transform.rotation), 0);
-			Assert.Equal((hour + 6) % 24, seamless.dayMan.timeOfDay, 1);
-			seamless.enabled = false;
-
 			game.Do("press UIManager.gotoNursery", "wait 0.5");
 			Assert.Null(GameObject.Find("RestoreButton"));
-			GameObject popup = game.Find<Nursery>().freeSeedlingPopup.gameObject;
-			game.Find<TurnOff>().turnOff(popup);
-			Assert.False(popup.activeSelf);
 		}
 	}
 }

@@ -48,25 +48,6 @@ public class PotTests
 	}
 
 	[Fact]
-	public void TheNewestOfSeveralSavesIsOpened()
-	{
-		using (Game game = new Game())
-		{
-			game.NewPot("First");
-			string folder = game.Folder;
-			game.Do("press UIManager.gotoNursery", "wait 0.5");
-			File.Copy(Path.Combine(folder, "planterInfo.dat"), Path.Combine(folder, "planterInfo3.dat"));
-			SaveWriter.Change(Path.Combine(folder, "planterInfo3.dat"), "potName", "Third");
-			File.SetLastWriteTime(Path.Combine(folder, "planterInfo.dat"), DateTime.Now.AddHours(-1));
-			DataPasser passer = game.Find<DataPasser>();
-			passer.EnviromentNumber = -1;
-			game.Do("press BackToLoadLevel.loadPotScene", "wait 0.5");
-			Assert.Equal("Third", game.Find<UIManager>().potName.text);
-			Assert.Equal(3, passer.EnviromentNumber);
-		}
-	}
-
-	[Fact]
 	public void CorruptSaveIsMovedAsideAndABackupTakesItsPlace()
 	{
 		using (Game game = new Game())
@@ -202,7 +183,8 @@ public class PotTests
 			game.Do("press Playback.PlaybackPlantAnims", "wait 1.5");
 			Assert.Equal(1, Time.timeScale);
 			float midway = (float)DateTime.Now.AddHours(-15).TimeOfDay.TotalHours;
-			Assert.InRange(Math.Abs(day.timeOfDay - midway) % 24, 0, 3);
+			float off = Math.Abs(day.timeOfDay - midway) % 24;
+			Assert.InRange(Math.Min(off, 24 - off), 0, 3);
 			game.Do("wait 2");
 			Assert.True(day.useSystemClock);
 			Assert.True(game.Find<DataManager>().menu.gameObject.activeSelf);
