@@ -55,12 +55,12 @@ public class Runner
 	{
 		string t = line.TrimStart(' ', '\t').TrimEnd('\r', '\n');
 		int space = t.IndexOf(' ');
-		string[] w = { space < 0 ? t.Trim() : t.Substring(0, space) };
+		string command = space < 0 ? t.Trim() : t.Substring(0, space);
 		string rest = space < 0 ? "" : t.Substring(space + 1);
 		string[] a = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		try
 		{
-			switch (w[0])
+			switch (command)
 			{
 				case "": break;
 				case "wait": Frames((int)Math.Round(F(a[0]) / Engine.frameSeconds)); break;
@@ -88,7 +88,7 @@ public class Runner
 					Frames(1);
 					break;
 				case "show": Show(); break;
-				default: Print("error: unknown command " + w[0]); break;
+				default: Print("error: unknown command " + command); break;
 			}
 			// A scene loaded by the command's last frame runs its first frame before the next command,
 			// as no button of a scene can be clicked before then.
@@ -147,15 +147,7 @@ public class Runner
 			Print("error: no type " + typeName);
 			return;
 		}
-		Component target = null;
-		foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
-		{
-			if (type.IsInstanceOfType(c))
-			{
-				target = c;
-				break;
-			}
-		}
+		Component target = Array.Find(UnityEngine.Object.FindObjectsOfType<Component>(), type.IsInstanceOfType);
 		if (target == null)
 		{
 			Print("error: no active " + typeName);

@@ -44,10 +44,9 @@ public class HelperTests
 			Assert.Equal(40, game.Find<UIManager>().plantStatus.fontSize);
 
 			Renderer ring = game.Find<Selector>().selectionHighlighter.GetComponentInChildren<Renderer>(true);
-			Plant first = game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>()[0];
-			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("plant " + first.variety))));
+			game.Do(game.Tap(game.Plants()[0]));
 			Assert.True(ring.enabled);
-			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("snail "))));
+			game.Do(game.TapSnail());
 			Assert.False(ring.enabled);
 
 			Camera.main.fieldOfView = 45;

@@ -141,7 +141,8 @@ public class NurseryTests
 		{
 			string[] plants = game.FindAll<Plant>().Select(p => p.variety.ToString()).ToArray();
 			game.Do("press BackToLoadLevel.loadPotScene", "wait 0.5");
-			string[] before = game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>().Select(p => p.variety + " " + p.transform.position).OrderBy(s => s).ToArray();
+			Func<string[]> layout = () => game.Plants().Select(p => p.variety + " " + p.transform.position).OrderBy(s => s).ToArray();
+			string[] before = layout();
 			game.Do("press UIManager.gotoNursery", "wait 0.5");
 			Nurseries.Select(game, "REPOT");
 			game.Do("press Nursery.purchaseBabies", "wait 0.1", "press SwipeToFocus.next", "press SwipeToFocus.next", "press SwipeToFocus.next", "wait 1",
@@ -151,7 +152,7 @@ public class NurseryTests
 			Assert.Equal("Pot", game.Scene);
 			Assert.Equal(2, game.Find<PotAnimator>().potType);
 			Assert.Equal("Agave", game.Find<UIManager>().potName.text);
-			string[] after = game.Find<DataManager>().plantParent.GetComponentsInChildren<Plant>().Select(p => p.variety + " " + p.transform.position).OrderBy(s => s).ToArray();
+			string[] after = layout();
 			Assert.Equal(before, after);
 			Dictionary<string, object> saved = Saves.Read(Path.Combine(game.Folder, "planterInfo.dat"));
 			Assert.Equal(2, (int)saved["potType"]);

@@ -22,7 +22,7 @@ public class PotTests
 			game.NewPot("Fern", 3);
 			string file = Path.Combine(game.Folder, "planterInfo.dat");
 			Plant plant = game.Plants()[0];
-			game.Do(Game.TapOn(game.Show().First(l => l.StartsWith("plant " + plant.variety + " "))), "press RenameKeyBoard.startTyping", "type Bob", "wait 1");
+			game.Do(game.Tap(plant), "press RenameKeyBoard.startTyping", "type Bob", "wait 1");
 			Assert.Equal("Bob", plant.personalName);
 			game.Do("press UIManager.muteSound", "press UIManager.muteSound");
 			Assert.Equal(0, AudioListener.volume);
@@ -32,12 +32,13 @@ public class PotTests
 			SeedPasser.instance.seedCount[PlantType.ALOE_VERA] = 4;
 			game.Do("wait 30");
 
-			var before = game.Plants().Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			Func<List<string>> layout = () => game.Plants().Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			var before = layout();
 			int grass = game.FindAll<Grass>().Length;
 			game.Restart();
 			game.Do("wait 4");
 			Assert.Equal("Pot", game.Scene);
-			var after = game.Plants().Select(p => p.variety + " " + p.personalName + " " + p.transform.position + " " + p.transform.localScale + " " + p.water.ToString("F1")).OrderBy(s => s).ToList();
+			var after = layout();
 			Assert.Equal(before, after);
 			Assert.Equal(grass, game.FindAll<Grass>().Length);
 			Assert.Equal(2, game.Find<PotAnimator>().potType);

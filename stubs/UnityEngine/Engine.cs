@@ -333,7 +333,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			bool wasBuilding = building;
 			building = true;
@@ -399,13 +399,6 @@ namespace UnityEngine
 				return n;
 			}
 			return value;
-		}
-
-		sealed class ReferenceComparer : IEqualityComparer<Object>
-		{
-			public static readonly ReferenceComparer Instance = new ReferenceComparer();
-			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
-			public int GetHashCode(Object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
 		}
 	}
 
