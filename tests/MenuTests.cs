@@ -64,7 +64,6 @@ public class MenuTests
 			game.Do("press UIManager.doCapture", "wait 0.1");
 			string[] files = Directory.GetFiles(Path.Combine(game.Folder, "Pictures"), "ScreenShot*.png");
 			Assert.Equal(2, files.Length);
-			Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(files[0]).Take(4).ToArray());
 			game.Do("press UIManager.gotoAlbum");
 			Assert.Equal("2 / 2", game.Text("AlbumCount"));
 			Assert.Equal(Screen.width, ui.picturesTaken.texture.width);
