@@ -31,7 +31,8 @@ public class PlantManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plants the chosen starter set; a plant that finds no room destroys itself. No set is chosen
+	/// Plants the chosen starter set; a plant that finds no room destroys itself and leaves the plant
+	/// parent at once, so nothing in this frame sets it up or saves it. No set is chosen
 	/// when DataManager starts a pot without a selection (after a failed load), and nothing is planted.
 	/// </summary>
 	public void RandomizePlantLayout()
@@ -46,6 +47,8 @@ public class PlantManager : MonoBehaviour {
 				plant.transform.parent = plantParent;
 				if (plant.findAGoodPlaceToGrow ()) {
 					plant.setup (true);
+				} else {
+					plant.transform.parent = null;
 				}
 			}
 		}

@@ -48,6 +48,26 @@ public class PotTests
 		}
 	}
 
+	/// <summary>A seed at which the README's new pot finds no room for its third starter plant.</summary>
+	const int NoRoomForTheThirdPlant = 168;
+
+	[Fact]
+	public void StarterPlantWithNoRoomLeavesTheNewPotAndTheRestAreSaved()
+	{
+		using (Game game = new Game())
+		{
+			UnityEngine.Random.InitState(NoRoomForTheThirdPlant);
+			game.NewPot("Fern");
+			var shown = game.Show();
+			var plants = shown.Where(l => l.StartsWith("plant ")).ToList();
+			Assert.InRange(plants.Count, 1, 2);
+			Assert.Contains("PotName: Fern", shown);
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal(plants, game.Show().Where(l => l.StartsWith("plant ")).ToList());
+		}
+	}
+
 	[Fact]
 	public void CorruptSaveIsMovedAsideAndABackupTakesItsPlace()
 	{
