@@ -349,6 +349,11 @@ public class DataManager : MonoBehaviour{
 		}
 		catch (Exception e) {
 			Debug.Log("Message " + e.Message);
+			// A failed write releases the file and DATA, so later saves are not dropped.
+			if(FILE != null){
+				FILE.Close();
+			}
+			DATA = null;
 		}
 	}
 
@@ -520,7 +525,9 @@ public class DataManager : MonoBehaviour{
 				//if no seedCount file is found and no backup exists
 								if(!File.Exists(Application.persistentDataPath + "/sc.dat") && !File.Exists(Application.persistentDataPath + "/planterInfo_back.dat")){
 									if(seedpasser.seedCount == null){
-										seedCount = (Dictionary<PlantType, int>)planter.dict["seedCount"];
+										if(planter.dict.ContainsKey("seedCount")){
+											seedCount = (Dictionary<PlantType, int>)planter.dict["seedCount"];
+										}
 										for(int i = 0; i < EnumPlantValues.allPlantTypes.Length; ++i){
 											if(!seedCount.ContainsKey(EnumPlantValues.allPlantTypes[i])){
 												seedCount[EnumPlantValues.allPlantTypes[i]] = 0;
@@ -600,7 +607,8 @@ public class DataManager : MonoBehaviour{
 
 				PlantData[] plants = (PlantData[])planter.dict["_plants"];
 
-				for(int i = 0; i < plants.Length; ++i){
+				// Ghosted plants are not saved, so the array may end in null entries.
+				for(int i = 0; i < plants.Length && plants[i] != null; ++i){
 					Dictionary<string, object> d = plants[i].dict;
 					Plant plant = plantManager.instantiate((PlantType)(int)d["variety"]);
 					if(plant != null){
@@ -701,19 +709,19 @@ public class DataManager : MonoBehaviour{
 					File.Delete(Application.persistentDataPath + saveName);
 				}
 
-				//Let's try backups in random order
+				//Let's try backups in random order; each is moved into place, so a bad one is tried only once
 				int random = UnityEngine.Random.Range(0, 2);
 				if(random == 1){
 					if(File.Exists(Application.persistentDataPath+ saveName.Replace(".dat", string.Empty) + "_BackupA.dat")){
-						File.Copy(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupA.dat", Application.persistentDataPath + saveName, true);
+						File.Move(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupA.dat", Application.persistentDataPath + saveName);
 					}else if(File.Exists(Application.persistentDataPath+ saveName.Replace(".dat", string.Empty) + "_BackupB.dat")){
-						File.Copy(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupB.dat", Application.persistentDataPath + saveName, true);
+						File.Move(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupB.dat", Application.persistentDataPath + saveName);
 					}
 				}else{
 					if(File.Exists(Application.persistentDataPath+ saveName.Replace(".dat", string.Empty) + "_BackupB.dat")){
-						File.Copy(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupB.dat", Application.persistentDataPath + saveName, true);
+						File.Move(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupB.dat", Application.persistentDataPath + saveName);
 					}else if(File.Exists(Application.persistentDataPath+ saveName.Replace(".dat", string.Empty) + "_BackupA.dat")){
-						File.Copy(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupA.dat", Application.persistentDataPath + saveName, true);
+						File.Move(Application.persistentDataPath + saveName.Replace(".dat", string.Empty) + "_BackupA.dat", Application.persistentDataPath + saveName);
 					}
 				}
 

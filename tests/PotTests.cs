@@ -90,6 +90,36 @@ public class PotTests
 			game.Do("wait 1");
 			Assert.Equal("Title", game.Scene);
 			Assert.False(File.Exists(Path.Combine(folder, "planterInfo.dat")));
+
+			foreach (string f in new[] { "planterInfo.dat", "planterInfo_BackupA.dat", "planterInfo_BackupB.dat" }) File.WriteAllText(Path.Combine(folder, f), "not a save");
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal("Title", game.Scene);
+		}
+	}
+
+	[Fact]
+	public void SaveGoesOnAfterAFailedWriteAndLoadsPastAGhostedPlantsEmptySlot()
+	{
+		using (Game game = Game.Pot())
+		{
+			string file = Path.Combine(game.Folder, "planterInfo.dat");
+			File.Delete(file);
+			Directory.CreateDirectory(file);
+			game.Do("focus off", "wait 0.2", "focus on");
+			Directory.Delete(file);
+			game.Do("focus off", "wait 0.2", "focus on");
+			Assert.True(File.Exists(file));
+
+			int plants = game.Plants().Length;
+			Array saved = (Array)Saves.Read(file)["_plants"];
+			Array withGhost = Array.CreateInstance(saved.GetType().GetElementType(), saved.Length + 1);
+			Array.Copy(saved, withGhost, saved.Length);
+			SaveWriter.Change(file, "_plants", withGhost);
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal("Pot", game.Scene);
+			Assert.Equal(plants, game.Plants().Length);
 		}
 	}
 
@@ -123,6 +153,12 @@ public class PotTests
 			Assert.Equal(0, SeedPasser.instance.seedCount[PlantType.AEONIUM]);
 			game.Do("press UIManager.gotoNursery", "wait 0.5");
 			Assert.Equal("Nursery", game.Scene);
+
+			File.Delete(Path.Combine(game.Folder, "sc.dat"));
+			game.Restart();
+			game.Do("wait 1");
+			Assert.Equal("Pot", game.Scene);
+			Assert.Equal(0, SeedPasser.instance.seedCount[PlantType.ALOE_VERA]);
 		}
 	}
 
