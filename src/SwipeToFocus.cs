@@ -186,14 +186,14 @@ public class SwipeToFocus : MonoBehaviour
 
             if (transform.position.z < _selections[0].transform.position.z)
             {
-                // Once past the first slot, moves one loop forward and takes the last index, so
-                // scrolling appears endless.
-                transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + (_selections.Length + 1) * 10);
+                // Once past the first slot, moves one loop forward, to just before the last slot,
+                // and takes the last index, so scrolling appears endless.
+                transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + (_selections.Length - 1) * 10);
                 selection = _selections.Length - 1;
             }
             if (transform.position.z > _selections[_selections.Length - 1].transform.position.z)
             {
-                transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - (_selections.Length + 1) * 10);
+                transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - (_selections.Length - 1) * 10);
                 selection = 0;
             }
         }

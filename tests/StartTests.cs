@@ -56,6 +56,9 @@ public class StartTests
 			game.Do("press SwipeToFocus.next", "wait 2", "drag 900 960 300 960", "wait 2");
 			Assert.Equal(2, game.Find<DataPasser>().PotSelection);
 			Assert.Equal(Scenes.Pots[1], game.Text("SelectionName"));
+			game.Do("press SwipeToFocus.prev", "press SwipeToFocus.prev", "wait 2", "drag 300 960 500 960", "wait 2");
+			Assert.Equal(Scenes.Pots.Length, game.Find<DataPasser>().PotSelection);
+			Assert.True(game.Find<SwipeToFocus>().acceptButton.gameObject.activeSelf);
 		}
 	}
 
