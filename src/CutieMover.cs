@@ -120,14 +120,14 @@ public class CutieMover : MonoBehaviour
 				if (cvs != null)
 				{
 					cvs.freeZoom ();
+					cvs.activateDrag ();
 				}
-				cvs.activateDrag ();
 
-				ui.returnToNormal();
 				enabled = false;
 
 				if(ui!=null)
 				{
+					ui.returnToNormal();
 					ui.lift.image.sprite=ui.liftSPR;
 				}
 				// The Snail component is turned back on so the creature starts moving again after

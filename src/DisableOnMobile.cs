@@ -6,6 +6,11 @@ public class DisableOnMobile : MonoBehaviour {
 
 	void Start()
 	{
+		// Only phones lose the object; with notIOS set, iOS keeps it as well.
+		if (Application.platform != RuntimePlatform.Android && (notIOS || Application.platform != RuntimePlatform.IPhonePlayer))
+		{
+			return;
+		}
 		if (justDisableComponents)
 		{
 			// Includes this component itself, so the check runs once.

@@ -204,11 +204,10 @@ public class PlantMover : MonoBehaviour
 					cvs.activateZoom ();
 					cvs.freeZoom ();
 					cvs.activateDrag ();
-
-					ui.returnToNormal ();
 				}
 				if(ui!=null)
 				{
+					ui.returnToNormal ();
 					ui.lift.image.sprite=ui.liftSPR;
 				}
 				// Turning off the component ends the drag; setPlant has to run again before Update

@@ -9,7 +9,11 @@ public class StickToGround : MonoBehaviour
     {
         // Start runs in edit mode too; if no "Soil" object exists the ground stays null and Update
         // leaves the position alone.
-        ground = GameObject.Find("Soil").transform;
+        GameObject soil = GameObject.Find("Soil");
+        if (soil != null)
+        {
+            ground = soil.transform;
+        }
     }
 
     Transform ground;

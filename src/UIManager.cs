@@ -542,11 +542,8 @@ public class UIManager : MonoBehaviour {
         {
             pictureCount++;
         }
-        // The name joins month, day, minute and second with no separators or padding, so two
-        // captures can produce the same name and the later PNG overwrites the earlier file. For
-        // example, 1/12 at 3:04 and 11/2 at 3:04 both give "11234".
-        timeRightNow = string.Empty + System.DateTime.Now.Month + System.DateTime.Now.Day +
-            System.DateTime.Now.Minute + System.DateTime.Now.Second;
+        // The name holds the full date and time, so captures in different seconds never share it.
+        timeRightNow = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         
 		// back, capture and album stay hidden until captureHelper finishes, so they do not show up
 		// in the screenshot and a second capture cannot start mid-read.
