@@ -71,10 +71,10 @@ public class CameraNurseryScroll : MonoBehaviour
 		}
 
 		if (targetFOV < 60) {
-			// Narrower than 60 degrees raises the camera toward 7 and the look target toward
+			// Narrower than 60 degrees raises the camera toward 7 and the look target from 2 toward
 			// newlookTarY, both scaled by percentZoom.
 			transform.position= new Vector3(transform.position.x,Mathf.Lerp(transform.position.y,5+2*percentZoom,Time.deltaTime*2),transform.position.z);
-			lookTar.position= new Vector3(lookTar.position.x,Mathf.Lerp(lookTar.position.y,newlookTarY*percentZoom,Time.deltaTime*2),lookTar.position.z);
+			lookTar.position= new Vector3(lookTar.position.x,Mathf.Lerp(lookTar.position.y,Mathf.Lerp(2,newlookTarY,percentZoom),Time.deltaTime*2),lookTar.position.z);
 		}
 		else 
 		{

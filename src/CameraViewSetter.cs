@@ -183,6 +183,10 @@ public class CameraViewSetter : MonoBehaviour
                         {
                             zoomTarget = PERSP_MIN_ZOOM;
                         }
+                        if (zoomRestricted && zoomTarget < ZOOM_RESTRICTION)
+                        {
+                            zoomTarget = ZOOM_RESTRICTION;
+                        }
                         if (zoomTarget > PERSP_MAX_ZOOM)
                         {
                             zoomTarget = PERSP_MAX_ZOOM;

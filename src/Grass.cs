@@ -65,10 +65,9 @@ public class Grass : MonoBehaviour
 
 	public void killFromButton ()
 	{
-		// This blade matches too, at distance zero, and is killed inside the loop as well as by
-		// the call below.
+		// This blade is skipped in the loop, as the call below kills it.
 		foreach (Grass g in transform.parent.GetComponentsInChildren<Grass> ()) {
-			if ((g.transform.position - transform.position).sqrMagnitude <= DESTROY_DIST_SQ) {
+			if (g != this && (g.transform.position - transform.position).sqrMagnitude <= DESTROY_DIST_SQ) {
 				g.kill ();
 			}
 		}
@@ -136,9 +135,10 @@ public class Grass : MonoBehaviour
 		}
 		else if (growing_scaleMod > 1)
 		{
-			// Clamps any overshoot so the last frame writes exactly 1, after which scale writes
+			// Clamps any overshoot and writes exactly 1 this last time, after which scale writes
 			// stop.
 			growing_scaleMod = 1;
+			transform.localScale = new Vector3 (1, wiggling_scaleMod, 1);
 		}
 		if (wigglin || growing_scaleMod != 1)
 		{

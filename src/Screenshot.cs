@@ -11,9 +11,9 @@ public class Screenshot : MonoBehaviour {
 	void Update () {
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            // The file name comes from the frame time, so two captures with equal deltaTime
-            // overwrite each other; 4 is the supersize factor.
-            Application.CaptureScreenshot( "" + Time.deltaTime+ ".png", 4);
+            // The file name comes from the clock's ticks, so each capture gets its own file; 4 is the
+            // supersize factor.
+            Application.CaptureScreenshot( "" + System.DateTime.Now.Ticks+ ".png", 4);
         }
 	}
 }

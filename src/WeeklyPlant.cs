@@ -11,14 +11,18 @@ public static class WeeklyPlant
         {
             System.Random rnd;
             
-            DateTime startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
+            int year = DateTime.Now.Year;
+            DateTime startOfYear = new DateTime(year, 1, 1);
             // Day count from 0, shifted so that weeks start on FREEDAY (a multiple of 7). Dividing by
             // 7 then gives a week number shared by all players on the same date.
             int presedentPlantDay = DateTime.Now.DayOfYear - 1 + (int)startOfYear.DayOfWeek - (int)FREEDAY;
-            // Days before the first FREEDAY of the year wrap into the previous year's numbering.
-            if (presedentPlantDay < 0)
+            // Days before the first FREEDAY of the year wrap into the previous year's numbering and
+            // seed.
+            if (DateTime.Now.DayOfYear - 1 < ((int)FREEDAY - (int)startOfYear.DayOfWeek + 7) % 7)
             {
-                if (DateTime.IsLeapYear(DateTime.Now.Year - 1))
+                year -= 1;
+                presedentPlantDay += (int)new DateTime(year, 1, 1).DayOfWeek - (int)startOfYear.DayOfWeek;
+                if (DateTime.IsLeapYear(year))
                 {
                     presedentPlantDay += 366;
                 }
@@ -32,7 +36,7 @@ public static class WeeklyPlant
 
             // The seed depends only on the week number and the year, so every device picks the
             // same plant for that week.
-            int seed = presedentPlantWeek + DateTime.Now.Year;
+            int seed = presedentPlantWeek + year;
 
             rnd = new System.Random(seed);
 
