@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7 to 13: select, spritz, rename, lift and move, delete, the snail, weeding.</summary>
+/// <summary>Select, spritz, rename, lift and move, delete, the snail, weeding.</summary>
 public class CareTests
 {
 	[Fact]

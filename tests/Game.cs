@@ -90,7 +90,7 @@ sealed class Game : IDisposable
 		throw new InvalidOperationException("no free spot");
 	}
 
-	/// <summary>Job 2, as the README's example plays it: start button, a pot, a starter set, a name, then the Pot scene.</summary>
+	/// <summary>A new pot, as the README's example plays it: start button, a pot, a starter set, a name, then the Pot scene.</summary>
 	public void NewPot(string name = "Fern", int pot = 1, int set = 1)
 	{
 		Do("press GotoScene.goToScene 2");

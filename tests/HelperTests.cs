@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 31: the scene helpers that compute something, where their scenes hold them.</summary>
+/// <summary>The scene helpers that compute something, where their scenes hold them.</summary>
 public class HelperTests
 {
 	[Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 14 to 23: menu, sound, photo, replenish, sing, camera, restart, keys, focus, banner.</summary>
+/// <summary>Menu, sound, photo, replenish, sing, camera, restart, keys, focus, banner.</summary>
 public class MenuTests
 {
 	[Fact]

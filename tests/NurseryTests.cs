@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 24 to 30: the nursery, the free plant, buying, places, vacation and links, Goal, InAppPurchases.</summary>
+/// <summary>The nursery, the free plant, buying, places, vacation and links, Goal, InAppPurchases.</summary>
 public class NurseryTests
 {
 	static Game Nursery()

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4 to 6: save and load, plant life, time away.</summary>
+/// <summary>Save and load, plant life, time away.</summary>
 public class PotTests
 {
 	static List<string> SavedNames(string file)

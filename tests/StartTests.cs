@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 3: launch routing, making a new pot, and going back.</summary>
+/// <summary>Launch routing, making a new pot, and going back.</summary>
 public class StartTests
 {
 	[Fact]
