@@ -99,7 +99,7 @@ public class Playback : MonoBehaviour
 			for (int i = 0; i < plants.Length; i++)
 			{
 				// Back to near real-time growth, with each plant jittered by up to 25 percent.
-				plants[i].animator.speed = 1.25e-05f * UnityEngine.Random.Range(0.75f, 1.25f);
+				plants[i].animator.speed = Plant.ANIMATOR_SPEED * UnityEngine.Random.Range(0.75f, 1.25f);
 				if (plants[i].plantFlower != null && plants[i].plantFlower.gameObject.activeSelf)
 					plants[i].plantFlower.flower.speed = plants[i].animator.speed;
 			}

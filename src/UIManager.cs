@@ -668,23 +668,23 @@ public class UIManager : MonoBehaviour {
 		string s = string.Empty;
 		// Thresholds are checked top-down, so each band is the lowest bound and up: 85 and up,
 		// 70-84, 35-69, 15-34, above 0, then 0 or less.
-		if (plant.water >= 85)
+		if (plant.water >= Plant.WATERLOGGED)
 		{
 			s += "水太多啦";
 		}
-		else if (plant.water >= 70)
+		else if (plant.water >= Plant.OVERWATERED)
 		{
 			s += "水有点多";
 		}
-		else if (plant.water >= 35)
+		else if (plant.water >= Plant.SATED)
 		{
 			s += "喝饱了";
 		}
-		else if (plant.water >= 15)
+		else if (plant.water >= Plant.THIRSTY)
 		{
 			s += "口渴";
 		}
-		else if (plant.water > 0)
+		else if (plant.water > Plant.PARCHED)
 		{
 			s += "极口渴";
 		}
