@@ -339,8 +339,8 @@ public class Plant : MonoBehaviour {
 			}
 
 			state = State.FLOATING;
-			// Starts the new plant THIRSTY units (15) above its spot, to fall in.
-			transform.localPosition = transform.localPosition + new Vector3 (0, THIRSTY, 0);
+			// Starts the new plant 15 units above its spot, to fall in.
+			transform.localPosition = transform.localPosition + new Vector3 (0, 15, 0);
 
 			animator.Play ("Grow", 0, 0);
 			animator.speed = 0;
@@ -365,7 +365,7 @@ public class Plant : MonoBehaviour {
 
 			// Overwatering drives the wilt pose instead, e.g. water 85 gives (85-70)/15 = 1.
 			if (water > Plant.OVERWATERED) {
-				death_animLerp = (water - Plant.OVERWATERED) / Plant.THIRSTY;
+				death_animLerp = (water - Plant.OVERWATERED) / (Plant.WATERLOGGED - Plant.OVERWATERED);
 			}
 
 			if (grassManager == null) {
@@ -439,7 +439,7 @@ public class Plant : MonoBehaviour {
 
 		// Steps 5 degrees around the pot up to 135 degrees to find a free spot; if none is found
 		// the plant is destroyed and false returned.
-		while (curDeg < (deg) && Physics.CheckCapsule(transform.position + (Vector3.up)*SPRITZ_VAL, transform.position + (Vector3.down)*SPRITZ_VAL, coll.radius))
+		while (curDeg < (deg) && Physics.CheckCapsule(transform.position + (Vector3.up)*25, transform.position + (Vector3.down)*25, coll.radius))
 		{
 			transform.RotateAround (transform.parent.position, Vector3.up, div);
 			curDeg += div;
