@@ -72,7 +72,6 @@ public class CutieMover : MonoBehaviour
 		{
 			mouseHoverPos=Vector3.down;
 		}
-		Vector3 hitPos=mouseHoverPos;
 		Vector3 pos2D=new Vector3(mouseHoverPos.x,0,mouseHoverPos.z);
 		
 		Vector3 sourceFlat = new Vector3(ghost.position.x,0,ghost.position.z);
@@ -94,11 +93,7 @@ public class CutieMover : MonoBehaviour
 
 		ghost.RotateAround(Vector3.zero,Vector3.up,-a);
 
-		Vector3 capsule1Pos = ghost.position+ Vector3.up;
-		Vector3 capsule2Pos = ghost.position- Vector3.up;
-
-		bool place=false;
-		place=true;
+		bool place=true;
 
 		if((ghostmats!=null)&&(ghostmats.Length>0))
 		{

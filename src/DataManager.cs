@@ -639,7 +639,7 @@ public class DataManager : MonoBehaviour{
 						if(d.ContainsKey("matureFlower") && plant.plantFlower != null){
 							plant.plantFlower.matureFlower = (bool)d["matureFlower"];
 						}
-						plant.GetComponent<Plant>().firstStart = false;
+						plant.firstStart = false;
 
 						// Saves without the key keep whatever hasMatured the new plant already
 						// had.

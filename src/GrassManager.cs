@@ -86,7 +86,7 @@ public class GrassManager : MonoBehaviour {
 
 	public Grass instantiate()
 	{
-		Grass g = ((Transform)Instantiate (GRASS)).GetComponent<Grass> ();
+		Grass g = Instantiate (GRASS).GetComponent<Grass> ();
 		g.manager = this;
 		g.GetComponentInChildren<ToolTip> ().toolTipBox = toolTipBox;
 

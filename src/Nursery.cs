@@ -72,7 +72,7 @@ public class Nursery : MonoBehaviour {
 		_plants = new RectTransform[_hold.Length - 1];
 		Array.Copy(_hold,1,_plants, 0,_hold.Length-1);
 		
-		plantButtonWidth = _plants[0].GetComponent<RectTransform>().sizeDelta.x;
+		plantButtonWidth = _plants[0].sizeDelta.x;
 		// The carousel opens on the random bundle item. If randomPlantSample is not among the
 		// children, IndexOf returns -1 and the indexing below throws.
 		currentSelection = Array.IndexOf(_plants, randomPlantSample);

@@ -200,9 +200,9 @@ public class Replenisher : MonoBehaviour
 							}
 							else
 							{
-								int num=ui.seedCount[ui.selectedPlant.variety];
-								ui.seedCountTextBox.text=("你有"+num+"个种子");
-								if(num!=1){
+								int count=ui.seedCount[ui.selectedPlant.variety];
+								ui.seedCountTextBox.text=("你有"+count+"个种子");
+								if(count!=1){
 									ui.seedCountTextBox.text +=(" ");
 								}
 								

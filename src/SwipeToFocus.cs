@@ -69,7 +69,7 @@ public class SwipeToFocus : MonoBehaviour
     public void SelectPressed()
     {
         //LOAD NEXT SCENE
-        gameObject.GetComponent<SwipeToFocus>().enabled = false;
+        enabled = false;
         // A repot goes to build index 4; otherwise the next scene in build order loads.
         if (dataPasser.process == DataPasser.Process.REPOT)
         {
